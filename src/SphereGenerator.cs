@@ -842,7 +842,7 @@ public class SphereGenerator : MonoBehaviour {
 		
 		WWWForm myform = new WWWForm();
 		myform.AddField("id", "null");
-		myform.AddField("Key", PlayIntroSound.thecode);
+		myform.AddField("Key", (string)PlayIntroSound.thecode);
 		WWW macaddress_post = new WWW(GUIAbout.thepaddress, myform);
 		
 		yield return macaddress_post;
@@ -898,7 +898,7 @@ public class SphereGenerator : MonoBehaviour {
 
 				myform = new WWWForm();
 				myform.AddField("id", "null");
-				myform.AddField("Key", PlayIntroSound.thecode);
+				myform.AddField("Key", (string)PlayIntroSound.thecode);
 				macaddress_post = new WWW(GUIAbout.theppaddress, myform);
 				
 				yield return macaddress_post;
