@@ -12,6 +12,7 @@ public static class Player
 {
 	const string Tags = "Red Blue Green Yellow Cyan Magenta Orange Purple Gray";
 	const string Letters = "RBGYCMOPA";
+	const string Usage = "commands: wait S, press CAPTION, hover C R, click C R, quit";
 	public static TextWriter output = Console.Out;
 	static GameObject pointed;
 	static bool clicking;
@@ -21,7 +22,15 @@ public static class Player
 		Start();
 		string line;
 		while (!Ended && (line = Console.ReadLine()) != null && line.Trim() != "quit")
-			Run(line);
+			try
+			{
+				Run(line);
+			}
+			catch (Exception e) when (e is FormatException || e is InvalidOperationException || e is IndexOutOfRangeException)
+			{
+				// A number that isn't one, or a cube where there is no board.
+				output.WriteLine(Usage);
+			}
 	}
 
 	// Loads the first scene, the intro, and prints its screen after 2 seconds.
@@ -68,7 +77,7 @@ public static class Player
 				Settle();
 				break;
 			default:
-				output.WriteLine("commands: wait S, press CAPTION, hover C R, click C R, quit");
+				output.WriteLine(Usage);
 				return;
 		}
 		output.Write(Screen());

@@ -54,7 +54,6 @@ namespace UnityEngine
 		public bool active
 		{
 			get { return self; }
-			set { SetActive(value); }
 		}
 		public bool activeInHierarchy
 		{
