@@ -156,24 +156,27 @@ public static class Player
 		return CubeNear(Cell(column, row));
 	}
 
-	static int[] Place(GameObject cube)
+	static int[] Place(GameObject cube, Vector3 origin)
 	{
-		Vector3 p = cube.transform.position, origin = Cell(0, 0);
+		Vector3 p = cube.transform.position;
 		return new[] { (int)Math.Round((p.x - origin.x) / Scenes.UnitSpace), (int)Math.Round((p.y - origin.y) / Scenes.UnitSpace) };
 	}
 
 	// The board's rows from the top: a letter per colour tag, '.' for an empty cell.
 	public static string[] Board()
 	{
-		List<int[]> places = Cubes().Select(Place).ToList();
-		if (places.Count == 0)
+		List<GameObject> cubes = Cubes().ToList();
+		if (cubes.Count == 0)
 			return new string[0];
-		char[][] rows = Enumerable.Range(0, places.Max(p => p[1]) + 1).Select(r => new string('.', places.Max(p => p[0]) + 1).ToCharArray()).ToArray();
-		foreach (GameObject cube in Cubes())
+		Vector3 origin = Cell(0, 0);
+		List<int[]> places = cubes.Select(c => Place(c, origin)).ToList();
+		int width = places.Max(p => p[0]) + 1;
+		char[][] rows = Enumerable.Range(0, places.Max(p => p[1]) + 1).Select(r => new string('.', width).ToCharArray()).ToArray();
+		string[] tags = Tags.Split(' ');
+		for (int i = 0; i < cubes.Count; i++)
 		{
-			int[] p = Place(cube);
-			int tag = Array.IndexOf(Tags.Split(' '), cube.tag);
-			rows[rows.Length - 1 - p[1]][p[0]] = tag < 0 ? '?' : Letters[tag];
+			int tag = Array.IndexOf(tags, cubes[i].tag);
+			rows[rows.Length - 1 - places[i][1]][places[i][0]] = tag < 0 ? '?' : Letters[tag];
 		}
 		return rows.Select(r => new string(r)).ToArray();
 	}
@@ -200,7 +203,7 @@ public static class Player
 			screen.WriteLine(string.Join(", ", Letters.Zip(Tags.Split(' ')).Where(t => board.Any(row => row.Contains(t.First))).Select(t => t.First + " " + t.Second)));
 		}
 		if (pointed != null && pointed.activeInHierarchy)
-			screen.WriteLine($"pointer: cube {string.Join(" ", Place(pointed))}, rotation {pointed.transform.eulerAngles}");
+			screen.WriteLine($"pointer: cube {string.Join(" ", Place(pointed, Cell(0, 0)))}, rotation {pointed.transform.eulerAngles}");
 		return screen.ToString();
 	}
 }

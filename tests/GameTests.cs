@@ -6,11 +6,9 @@ using Xunit;
 
 public class GameTests
 {
-	static readonly string[] Tags = "Red Blue Green Yellow Cyan Magenta Orange Purple Gray".Split(' ');
-
 	static string Colours()
 	{
-		return string.Join(" ", Tags.Where(t => GameObject.FindGameObjectsWithTag(t).Length > 0));
+		return string.Join(" ", Play.Tags.Where(t => GameObject.FindGameObjectsWithTag(t).Length > 0));
 	}
 
 	static bool Shows(string name)

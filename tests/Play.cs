@@ -11,6 +11,7 @@ using UnityEngine;
 // Starts the player with a settings file and the game's version files served on this machine.
 static class Play
 {
+	public static readonly string[] Tags = "Red Blue Green Yellow Cyan Magenta Orange Purple Gray".Split(' ');
 	public static readonly Dictionary<string, string> served = new Dictionary<string, string>();
 	public static readonly List<string> asked = new List<string>();
 	static readonly string prefs = Path.Combine(Path.GetTempPath(), "PlayerPrefs-" + Guid.NewGuid() + ".txt");
@@ -68,12 +69,11 @@ static class Play
 	// Sets the tag of the cube in each cell of the board to the colour of that letter.
 	public static void Paint(Func<int, int, char> letter)
 	{
-		string[] tags = "Red Blue Green Yellow Cyan Magenta Orange Purple Gray".Split(' ');
 		string[] board = Player.Board();
 		for (int r = 0; r < board.Length; r++)
 			for (int c = 0; c < board[0].Length; c++)
 				if (Player.CubeAt(c, r) is GameObject cube)
-					cube.tag = tags["RBGYCMOPA".IndexOf(letter(c, r))];
+					cube.tag = Tags["RBGYCMOPA".IndexOf(letter(c, r))];
 	}
 
 	public static GameObject Find(string name)
