@@ -341,7 +341,7 @@ public class PlayIntroSound : MonoBehaviour
         {
             updating = true;
             upgprogress = 0f;
-            WWW updateDownload = new WWW("http://www.kubix-games.example/Kubix/downloads/Data.zip");
+            WWW updateDownload = new WWW("https://www.kubix-games.example/Kubix/downloads/Data.zip");
             while (!updateDownload.isDone)
             {
                 upgprogress = updateDownload.progress;
@@ -351,13 +351,13 @@ public class PlayIntroSound : MonoBehaviour
             if (string.IsNullOrEmpty(updateDownload.error))
             {
                 File.WriteAllBytes("Kubix.app/Contents/Data.zip", updateDownload.bytes);
+                messageString = "Update Installed. Changes will not take \nplace until you next run the Game.";
             }
             else
             {
                 print("Error");
             }
 
-            messageString = "Update Installed. Changes will not take \nplace until you next run the Game.";
             updating = false;
             yield return new WaitForSeconds(2);
         }
@@ -368,7 +368,7 @@ public class PlayIntroSound : MonoBehaviour
         {
             updating = true;
             upgprogress = 0f;
-            WWW updateDownload = new WWW("http://www.kubix-games.example/Kubix/downloads/WData.zip");
+            WWW updateDownload = new WWW("https://www.kubix-games.example/Kubix/downloads/WData.zip");
             while (!updateDownload.isDone)
             {
                 upgprogress = updateDownload.progress;
@@ -381,13 +381,13 @@ public class PlayIntroSound : MonoBehaviour
                 dataPathFolder = dataPathFolder.Replace("/", "\\");
                 string updateFilePath = dataPathFolder + "\\Data\\Data.zip";
                 File.WriteAllBytes(updateFilePath, updateDownload.bytes);
+                messageString = "Update Installed. Changes will not take \nplace until you next run the Game.";
             }
             else
             {
                 print("Error");
             }
 
-            messageString = "Update Installed. Changes will not take \nplace until you next run the Game.";
             updating = false;
             yield return new WaitForSeconds(2);
         }

@@ -306,8 +306,8 @@ public class SphereGenerator : MonoBehaviour {
 				Vector3 CameraPosition = Camera.main.transform.position;
 				// The grid grows to the right and upward from StartLocation, so the camera moves
 				// half the added width to stay centred.
-				CameraPosition.x = CameraPosition.x + widthdiff*0.5f;
-				CameraPosition.y = CameraPosition.y + widthdiff*0.5f;
+				CameraPosition.x = CameraPosition.x + widthdiff*UnitSpace*0.5f;
+				CameraPosition.y = CameraPosition.y + widthdiff*UnitSpace*0.5f;
 				Camera.main.transform.position = CameraPosition;
 								
 				IntroSound.clip = TransitionSound;
@@ -604,7 +604,8 @@ public class SphereGenerator : MonoBehaviour {
 		int CheckGray = 0;
 		
 		// For each colour, every cube is tried as a seed until a cluster of two or more is found.
-		// As a side effect, this overwrites SelectedObj and GroupCount.
+		// As a side effect, this overwrites SelectedObj, SphereGroup and GroupCount, so the hovered
+		// group is dropped at the end and found again by the next hover.
 		var Spheres = GameObject.FindGameObjectsWithTag("Red");
 		if (Spheres.Length > 1) {
 			for(int SphereCounter =0 ; SphereCounter < Spheres.Length; SphereCounter++) {
@@ -741,6 +742,9 @@ public class SphereGenerator : MonoBehaviour {
 		} else {
 			CheckGray = 0;
 		}
+		
+		GroupCount = 0;
+		SphereGroup = null;
 		
 		// The game ends when no colour has any cluster of two or more.
 		if ( CheckRed < 2 && CheckGreen < 2 && CheckBlue < 2 && CheckYellow < 2 && CheckCyan < 2 && CheckMagenta < 2 && CheckOrange < 2 && CheckPurple < 2 && CheckGray < 2) {

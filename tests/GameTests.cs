@@ -11,6 +11,13 @@ public class GameTests
 		return string.Join(" ", Play.Tags.Where(t => GameObject.FindGameObjectsWithTag(t).Length > 0));
 	}
 
+	// Where the board's middle stands from the camera.
+	static Vector3 Middle()
+	{
+		GameObject[] cubes = Engine.objects.Where(o => o.activeInHierarchy && o.renderer != null).ToArray();
+		return new Vector3(cubes.Min(c => c.transform.position.x) + cubes.Max(c => c.transform.position.x), cubes.Min(c => c.transform.position.y) + cubes.Max(c => c.transform.position.y), 0) * 0.5f - Camera.main.transform.position;
+	}
+
 	static bool Shows(string name)
 	{
 		return Engine.objects.Any(o => o.name == name && o.activeInHierarchy);
@@ -79,6 +86,7 @@ public class GameTests
 	{
 		StringWriter output = Play.Game("Level=2");
 		Play.Paint((c, r) => c < 5 ? 'A' : c == 9 && r > 7 ? 'Y' : (c + r) % 2 == 0 ? 'B' : 'G');
+		Vector3 middle = Middle();
 		Player.Run("click 0 0");
 		Assert.Contains("Score : 6000", Player.Screen());
 		string[] board = Player.Board();
@@ -87,6 +95,7 @@ public class GameTests
 		Assert.All(board, row => Assert.Equal(12, row.Length));
 		Assert.DoesNotContain(board.Skip(2), row => row.Contains('.'));
 		Assert.Equal(17.5f, Camera.main.orthographicSize);
+		Assert.Equal(middle, Middle());
 		Assert.Contains("sound: transition", output.ToString());
 		Assert.Equal("Red Blue Green Yellow Cyan", Colours());
 		Play.Paint((c, r) => c < 11 ? 'A' : 'B');
