@@ -133,7 +133,7 @@ public static class Player
 		Input.mousePosition = Camera.main.WorldToScreenPoint(Cell(cell[0], cell[1]));
 	}
 
-	static IEnumerable<GameObject> Cubes()
+	public static IEnumerable<GameObject> Cubes()
 	{
 		return Engine.objects.Where(o => o.activeInHierarchy && o.renderer != null);
 	}

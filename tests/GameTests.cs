@@ -14,7 +14,7 @@ public class GameTests
 	// Where the board's middle stands from the camera.
 	static Vector3 Middle()
 	{
-		GameObject[] cubes = Engine.objects.Where(o => o.activeInHierarchy && o.renderer != null).ToArray();
+		GameObject[] cubes = Player.Cubes().ToArray();
 		return new Vector3(cubes.Min(c => c.transform.position.x) + cubes.Max(c => c.transform.position.x), cubes.Min(c => c.transform.position.y) + cubes.Max(c => c.transform.position.y), 0) * 0.5f - Camera.main.transform.position;
 	}
 
@@ -35,7 +35,7 @@ public class GameTests
 		Assert.All(board, row => Assert.Equal(size, row.Length));
 		Assert.DoesNotContain(board, row => row.Contains('.'));
 		Assert.Equal(colours, Colours());
-		Assert.All(Engine.objects.Where(o => o.activeInHierarchy && o.renderer != null), cube => Assert.Equal("Cube " + set + "(Clone)", cube.name));
+		Assert.All(Player.Cubes(), cube => Assert.Equal("Cube " + set + "(Clone)", cube.name));
 		Assert.Equal(lights, string.Join(" ", Engine.objects.Where(o => o.name.StartsWith("Light") && o.activeInHierarchy).Select(o => o.name)));
 		Assert.Equal((score, instructions), (Shows("Score"), Shows("Instructions")));
 	}
