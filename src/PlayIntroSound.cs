@@ -37,7 +37,7 @@ public class PlayIntroSound : MonoBehaviour
     public static bool allchecks;
 
     private bool updating;
-    private object upgprogress;
+    private float upgprogress;
     public GameObject loading;
     public GUISkin skinrest;
 
@@ -436,17 +436,17 @@ public class PlayIntroSound : MonoBehaviour
                         1)
         );
 
-        int a = GUISettingss.widthLimit;
-        int b = GUISettingss.widthLimit * Screen.height / Screen.width;
+        int guiWidth = GUISettingss.widthLimit;
+        int guiHeight = GUISettingss.widthLimit * Screen.height / Screen.width;
 
-        GUI.Box(new Rect(a / 2 - 300, b / 2 - 200, 600, 400), MyVideoTexture);
+        GUI.Box(new Rect(guiWidth / 2 - 300, guiHeight / 2 - 200, 600, 400), MyVideoTexture);
 
         GUI.skin = skinrest;
         GUI.skin.label.alignment = TextAnchor.UpperCenter;
-        GUI.Label(new Rect(a / 2 - 200, b - 180, 400, 50), messageString);
+        GUI.Label(new Rect(guiWidth / 2 - 200, guiHeight - 180, 400, 50), messageString);
 
         if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(publmayorversion, mayorversion)
-            && GUI.Button(new Rect(a / 2 - 120, b - 80, 240, 60), "Download New Version"))
+            && GUI.Button(new Rect(guiWidth / 2 - 120, guiHeight - 80, 240, 60), "Download New Version"))
         {
             if (Application.platform == RuntimePlatform.OSXPlayer)
             {
@@ -466,11 +466,11 @@ public class PlayIntroSound : MonoBehaviour
         {
             GUI.Label(new Rect(Screen.width / 2 - 50, Camera.main.pixelRect.height - 70, 200, 20), "Updating the Game...");
             GUI.Button(new Rect(Screen.width / 2 - 105, Camera.main.pixelRect.height - 50, 210, 20), string.Empty);
-            if ((float)upgprogress < 0.05f)
+            if (upgprogress < 0.05f)
             {
                 upgprogress = 0.05f;
             }
-            GUI.Button(new Rect(Screen.width / 2 - 100, Camera.main.pixelRect.height - 45, 200 * (float)upgprogress, 10), string.Empty);
+            GUI.Button(new Rect(Screen.width / 2 - 100, Camera.main.pixelRect.height - 45, 200 * upgprogress, 10), string.Empty);
         }
 
         GUI.skin.label.alignment = TextAnchor.UpperLeft;
