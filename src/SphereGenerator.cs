@@ -20,7 +20,7 @@ public class SphereGenerator : MonoBehaviour {
 	private int SphereCount = 0;
 	private bool GameOver = false;
 	private GameObject NewObject;
-	private object HoverTag;
+	private string HoverTag;
 	
 	private GameObject SelectedObj;
 	
@@ -88,15 +88,6 @@ public class SphereGenerator : MonoBehaviour {
 	// Use this for initialization
 	public void  Start () {
 		
-		float sz;
-		sz = 2.5f;
-		float sz1;
-		sz1 = 3.5f;
-		float sz2;
-		sz2 = 4.5f;
-		float sz3;
-		sz3 = 5.6f;
-		
 		if (GUISettingss.showInstructions == false) 
 			instructions.SetActive (false);
 		movescounter = 0;
@@ -134,17 +125,17 @@ public class SphereGenerator : MonoBehaviour {
 		
 		IsRemoving = false;
 		
-		PointsRed = (int) 2;
+		PointsRed = 2;
 		// The casts truncate: 2.5 becomes 2, 3.5 becomes 3, 4.5 becomes 4 and 5.6 becomes 5. So
 		// the colours pay 2,2,3,3,4,4,5,5,6.
-		PointsBlue = (int) sz;
-		PointsGreen = (int) 3;
-		PointsYellow = (int) sz1;
-		PointsCyan = (int) 4;
-		PointsMagenta = (int) sz2;
-		PointsOrange = (int) 5;
-		PointsPurple = (int) sz3;	
-		PointsGray = (int) 6;
+		PointsBlue = (int) 2.5f;
+		PointsGreen = 3;
+		PointsYellow = (int) 3.5f;
+		PointsCyan = 4;
+		PointsMagenta = (int) 4.5f;
+		PointsOrange = 5;
+		PointsPurple = (int) 5.6f;	
+		PointsGray = 6;
 		
 		Score = 0;
 		resortFlag = false;
@@ -190,7 +181,7 @@ public class SphereGenerator : MonoBehaviour {
 		SelectedObj = NewObject;
 		
 		HoverTag = SelectedObj.tag;
-		GroupCount = (FindClusterOfTag(HoverTag));		
+		GroupCount = FindClusterOfTag(HoverTag);		
 
 		HasMouseOver = true;
 	}
@@ -207,10 +198,10 @@ public class SphereGenerator : MonoBehaviour {
 		}
 	}
 	
-	public int FindClusterOfTag (object TAG) {
+	public int FindClusterOfTag (string TAG) {
 		Found = 0;
 
-		var Spheres = GameObject.FindGameObjectsWithTag((string)TAG);
+		var Spheres = GameObject.FindGameObjectsWithTag(TAG);
 		
 		Found = Spheres.Length;
 		
@@ -266,7 +257,7 @@ public class SphereGenerator : MonoBehaviour {
 	public IEnumerator AddPoints () {
 		int Points = 0;
 		
-		switch ((string)HoverTag) {
+		switch (HoverTag) {
 			case "Red": 	Points = PointsRed; 	break;
 			case "Blue": 	Points = PointsBlue; 	break;
 			case "Green": 	Points = PointsGreen; 	break;
@@ -336,7 +327,7 @@ public class SphereGenerator : MonoBehaviour {
 		IsRemoving = true;
 			
 		bool HaveFound = false;
-		Vector3 ActivateGravityOffset = new Vector3(0,0,0);
+		Vector3 LandingPos = Vector3.zero;
 		
 		
 		// Re-tagging takes the group out of FindGameObjectsWithTag for its colour, both for the
@@ -359,7 +350,7 @@ public class SphereGenerator : MonoBehaviour {
 				if (HaveFound == false && SphereAt(i, j).tag == "Delete") {
 					if (DoActivateGravity == true) {
 						HaveFound = true;
-					ActivateGravityOffset = SphereAt(i, j).transform.position;
+					LandingPos = SphereAt(i, j).transform.position;
 					
 					}
 				}
@@ -368,11 +359,11 @@ public class SphereGenerator : MonoBehaviour {
 
 					if (DoActivateGravity == true) {
 
-						((SphereManager)SphereAt(i, j).GetComponent("SphereManager")).ActivateGravity(ActivateGravityOffset, 5);
+						((SphereManager)SphereAt(i, j).GetComponent("SphereManager")).ActivateGravity(LandingPos, 5);
 						// Each fall is counted so Update waits for FallingObjectCount to return to
 						// zero before shifting columns.
 						FallingObjectCount++;
-						ActivateGravityOffset.y += UnitSpace;
+						LandingPos.y += UnitSpace;
 						
 					}
 				}
@@ -386,18 +377,16 @@ public class SphereGenerator : MonoBehaviour {
 				{
 					if(SphereGroup[i] == SphereAt(j, k))
 					{
-						GameObject PreParticle= null; 
+						GameObject Particle = (GameObject)Instantiate(SphereRemovalParticle, SphereAt(j, k).transform.position, SphereAt(j, k).transform.rotation);
 					
-						PreParticle = (GameObject)Instantiate(SphereRemovalParticle, SphereAt(j, k).transform.position, SphereAt(j, k).transform.rotation);
-					
-						PreParticle.SetActive (true);
+						Particle.SetActive (true);
 
 						Color[] colorkeys;
-						Transform thestar = PreParticle.transform.Find("Sparks");
-						Transform sarStars = PreParticle.transform.Find("Stars");
+						Transform Sparks = Particle.transform.Find("Sparks");
+						Transform Stars = Particle.transform.Find("Stars");
 
 
-						colorkeys = ((ParticleAnimator)sarStars.GetComponent (typeof(ParticleAnimator))).colorAnimation;
+						colorkeys = ((ParticleAnimator)Stars.GetComponent (typeof(ParticleAnimator))).colorAnimation;
 
 						// The particle colour is derived from the cube's material. Set 4 stores
 						// its colour in _SpecColor instead, so that is used there.
@@ -412,14 +401,14 @@ public class SphereGenerator : MonoBehaviour {
 						colorkeys[3] = thecolor; 		colorkeys[3].a = 0.4f;
 						colorkeys[4] = thecolor; 		colorkeys[4].a = 0.2f;
 
-						((ParticleAnimator)sarStars.GetComponent (typeof(ParticleAnimator))).colorAnimation = colorkeys;
-						((ParticleAnimator)thestar.GetComponent (typeof(ParticleAnimator))).colorAnimation = colorkeys;
+						((ParticleAnimator)Stars.GetComponent (typeof(ParticleAnimator))).colorAnimation = colorkeys;
+						((ParticleAnimator)Sparks.GetComponent (typeof(ParticleAnimator))).colorAnimation = colorkeys;
 
-						Destroy(PreParticle, 1.4f);
+						Destroy(Particle, 1.4f);
 
 
 
-						AudioSource ParticleSound = (AudioSource)PreParticle.GetComponent (typeof(AudioSource));
+						AudioSource ParticleSound = (AudioSource)Particle.GetComponent (typeof(AudioSource));
 						// The integer Random.Range excludes 9, so PopSounds needs at least 9
 						// clips.
 						ParticleSound.clip = PopSounds[Random.Range(0, 9)];
@@ -506,7 +495,7 @@ public class SphereGenerator : MonoBehaviour {
 		
 		// Each new column goes one UnitSpace to the right of the bottom cube of the last column.
 		if (OldLength == 0) NextLocation = StartLocation;
-		else NextLocation = SphereAt(-1+OldLength, 0).transform.position;
+		else NextLocation = SphereAt(OldLength - 1, 0).transform.position;
 		
 		for (int i = OldLength; i < SphereGrid.length; i++) {
 			SphereGrid[i] = new UnityScript.Lang.Array();
@@ -557,14 +546,14 @@ public class SphereGenerator : MonoBehaviour {
 		if (DoShift && FallingObjectCount == 0 && SphereShiftCount == 0 ) {
 		
 			DoShift = false;
-			int r = ShiftColumns();
-			if (r > 0 && GUISettingss.anihilation == false) {
+			int RemovedColumnCount = ShiftColumns();
+			if (RemovedColumnCount > 0 && GUISettingss.anihilation == false) {
 				
-				NewColumns += r;
+				NewColumns += RemovedColumnCount;
 				DoAppend = true;
 				
 			}
-			if (r == 0) {
+			if (RemovedColumnCount == 0) {
 				GroupCount = 0;
 				SphereGroup = null;
 			}
@@ -765,7 +754,7 @@ public class SphereGenerator : MonoBehaviour {
 					}
 			} else GameOverBanner.SetActive(true);
 
-			((AudioSource)radio.audio).Stop();
+			radio.audio.Stop();
 
 			yield return new WaitForSeconds(3);
 
