@@ -40,17 +40,17 @@ public class SphereManager : UnityEngine.MonoBehaviour
 		// A running fall stops the shift from advancing that frame.
 		if (DoFallAnimation)
 		{
-			UnityEngine.Vector3 tmp1 = this.gameObject.transform.position;
-			if ((tmp1.y > this.FallToPos.y))
+			UnityEngine.Vector3 position = this.gameObject.transform.position;
+			if ((position.y > this.FallToPos.y))
 			{
 				// DeltaMove is in units per second, so 6 at 60 fps moves 0.1 per frame. An
 				// overshoot is snapped back on the next frame.
-				tmp1.y = (tmp1.y - (this.DeltaMove * UnityEngine.Time.deltaTime));
-				this.gameObject.transform.position = tmp1;
+				position.y = (position.y - (this.DeltaMove * UnityEngine.Time.deltaTime));
+				this.gameObject.transform.position = position;
 			}
 			else
 			{
-				if ((tmp1.y <= this.FallToPos.y))
+				if ((position.y <= this.FallToPos.y))
 				{
 					this.gameObject.transform.position = FallToPos;
 					DoFallAnimation = false;
@@ -62,15 +62,15 @@ public class SphereManager : UnityEngine.MonoBehaviour
 		{
 			if (DoShiftAnimation)
 			{
-				UnityEngine.Vector3 tmp12 = this.gameObject.transform.position;
-				if ((tmp12.x > ShiftToPos.x))
+				UnityEngine.Vector3 position = this.gameObject.transform.position;
+				if ((position.x > ShiftToPos.x))
 				{
-					tmp12.x = (tmp12.x - (this.DeltaMove * UnityEngine.Time.deltaTime));
-					this.gameObject.transform.position = tmp12;
+					position.x = (position.x - (this.DeltaMove * UnityEngine.Time.deltaTime));
+					this.gameObject.transform.position = position;
 				}
 				else
 				{
-					if ((tmp12.x <= ShiftToPos.x))
+					if ((position.x <= ShiftToPos.x))
 					{
 						this.gameObject.transform.position = ShiftToPos;
 						DoShiftAnimation = false;
@@ -92,7 +92,7 @@ public class SphereManager : UnityEngine.MonoBehaviour
 				}
 				else
 				{
-					this.transform.eulerAngles = new UnityEngine.Vector3(0, 0, 0);
+					this.transform.eulerAngles = UnityEngine.Vector3.zero;
 					BackToNormal = false;
 					deltax = 0;
 				}
@@ -105,7 +105,7 @@ public class SphereManager : UnityEngine.MonoBehaviour
 				}
 				else
 				{
-					this.transform.eulerAngles = new UnityEngine.Vector3(0, 0, 0);
+					this.transform.eulerAngles = UnityEngine.Vector3.zero;
 					BackToNormal = false;
 					deltay = 0;
 				}
@@ -173,20 +173,20 @@ public class SphereManager : UnityEngine.MonoBehaviour
 	/// Only moves toward smaller x, so a target at or right of the current x snaps next frame.
 	/// Falls use the same DeltaMove.
 	/// </summary>
-	public virtual void ActivateShift(UnityEngine.Vector3 NewPosition, float Offset)
+	public virtual void ActivateShift(UnityEngine.Vector3 NewPosition, float Speed)
 	{
 		ShiftToPos = NewPosition;
-		DeltaMove = Offset;
+		DeltaMove = Speed;
 		DeltaCount++;
 		DoShiftAnimation = true;
 	}
 	/// <summary>
 	/// Only moves downward, so a target at or above the current y snaps next frame.
 	/// </summary>
-	public virtual void ActivateGravity(UnityEngine.Vector3 FallPos, float Offset)
+	public virtual void ActivateGravity(UnityEngine.Vector3 FallPos, float Speed)
 	{
 		FallToPos = FallPos;
-		DeltaMove = Offset;
+		DeltaMove = Speed;
 		DoFallAnimation = true;
 	}
 	public static void Main(){}
